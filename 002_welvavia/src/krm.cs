@@ -763,6 +763,7 @@ namespace welvavia
 			krmSetDataInt((int)krmSetData.krmSetInitDocTimeout, m_nInitDOCTimeout);
 			krmSetDataInt((int)krmSetData.krmSetInitURLTimeout, m_nInitURLTimeout);
 			krmSetDataInt((int)krmSetData.krmSetConnectLimit,   m_nConnectLimit);
+			krmSetDataInt((int)krmSetData.krmSetTransactionTimeout, m_nTransactTimeout);
 
 			// Clears the results of any previous run before the wizard starts. Otherwise a
 			// cancelled or failed run would leave the previous transaction's ID, key and license
