@@ -1,26 +1,25 @@
 using System.Runtime.InteropServices;
-using Microsoft.VisualC;
 
 namespace ITMDWrapper
 {
 	public unsafe partial class CITMDWrapper
 	{
-		protected static void raise_OnDeviceConnectedEvent([MarshalAs(UnmanagedType.U1)] bool value0)
+		protected static void raise_OnDeviceConnectedEvent([MarshalAs(UnmanagedType.U1)] bool servicesStarted)
 		{
 			// Copying to a local first means a concurrent unsubscribe cannot null the delegate
 			// between the check and the call.
-			CITMDWrapper.DeviceConnectedEventHandler handler = CITMDWrapper._onDeviceConnected;
+			DeviceConnectedEventHandler handler = _onDeviceConnected;
 			if (handler != null)
-				handler(value0);
+				handler(servicesStarted);
 		}
 
-		protected void raise_OnCopyProgressIndicationEvent(uint value0, uint value1)
+		protected void raise_OnCopyProgressIndicationEvent(uint maximum, uint current)
 		{
 			// Local copy guards against the handler list changing between the null check and the
 			// call.
-			CITMDWrapper.CopyProgressIndicationEventHandler handler = _onCopyProgressIndication;
+			CopyProgressIndicationEventHandler handler = _onCopyProgressIndication;
 			if (handler != null)
-				handler(value0, value1);
+				handler(maximum, current);
 		}
 
 	}
