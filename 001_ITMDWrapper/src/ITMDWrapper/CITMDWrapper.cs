@@ -7,11 +7,11 @@ namespace ITMDWrapper
     public unsafe partial class CITMDWrapper
     {
         // these are class members
-        private static CITMDWrapper.DeviceConnectedEventHandler _onDeviceConnected;
+        private static DeviceConnectedEventHandler _onDeviceConnected;
         /// <summary>
         /// Instance field, so each wrapper object reports progress only to its own subscribers.
         /// </summary>
-        private CITMDWrapper.CopyProgressIndicationEventHandler _onCopyProgressIndication;
+        private CopyProgressIndicationEventHandler _onCopyProgressIndication;
         private static bool _shuttingDown;
         private bool _cancelFileOperation;
         private string _dllPath;
