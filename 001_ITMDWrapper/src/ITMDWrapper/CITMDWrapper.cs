@@ -166,16 +166,11 @@ namespace ITMDWrapper
         [return: MarshalAs(UnmanagedType.U1)]
         public bool GetFile(FileCopyInfo fci)
         {
-            string fnIn;
-            fnIn = fci.FullSourcePath;
-
-            string fnOut;
             // Destination is folder plus a backslash plus file name, e.g. "C:\\out" and "a.mp3"
             // give "C:\\out\\a.mp3"; a folder already ending in a backslash yields a doubled one.
-            fnOut = fci.DestinationDirectory + "\\";
-            fnOut += fci.FileName;
+            string fnOut = fci.DestinationDirectory + "\\" + fci.FileName;
 
-            return GetFile(fnIn, fnOut);
+            return GetFile(fci.FullSourcePath, fnOut);
         }
 
         /// \fn public void CancelFileOperation()
