@@ -925,9 +925,9 @@ namespace welvavia
 
 			// Only the exact version 1.1.3, the values in krmVersion, sets m_bInit to true. Any
 			// other build reports WrongDLLVersion, and the wrapper then refuses to run the wizard.
-			if ((m_rVersion.dwMajorVersion == 1)
-				& (m_rVersion.dwMinorVersion == 1)
-				& (m_rVersion.dwBuildNumber == 3))
+			if ((m_rVersion.dwMajorVersion == (uint)krmVersion.krmVersionMajor)
+				& (m_rVersion.dwMinorVersion == (uint)krmVersion.krmVersionMinor)
+				& (m_rVersion.dwBuildNumber == (uint)krmVersion.krmVersionBuild))
 					m_bInit = true;
 			else
 				m_enLastError = krmError.krmErrorWrongDLLVersion;
